@@ -7,7 +7,7 @@ public class InspectionTrigger : MonoBehaviour
 {
     public bool inspectingPlayer;
     public bool inspectingGirl;
-    int numberOfGirls;
+    protected int numberOfGirls;
     void OnTriggerEnter(Collider other)
     {
         if (other.tag == "Player")
