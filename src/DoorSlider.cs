@@ -40,7 +40,7 @@ public class DoorSlider : MonoBehaviour
         else soundInstance = FMODUnity.RuntimeManager.CreateInstance(audioManager.rightDoorEvent);
 
         soundInstance.getParameter("roomSize", out soundParameter);
-        soundInstance.getParameter("roomSize", out slamParameter);
+        doorSlamInstance.getParameter("roomSize", out slamParameter);
 
         // The slam sound is placed 1.25 units along -x from the panel and set once, so it does not
         // follow the door.

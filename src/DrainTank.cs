@@ -47,8 +47,6 @@ public class DrainTank : MonoBehaviour
         idleInstance.set3DAttributes(idleEventPos);
 
         idleInstance.start();
-        // colorParameter is reassigned by each getParameter call, so only the last one, from
-        // endMovementInstance, receives the color value below.
         idleInstance.getParameter("TankColor", out colorParameter);
 
         movementInstance = FMODUnity.RuntimeManager.CreateInstance(movementEvent);
@@ -59,9 +57,10 @@ public class DrainTank : MonoBehaviour
         endMovementInstance.getParameter("TankColor", out colorParameter);
         endMovementInstance.set3DAttributes(idleEventPos);
 
-        // 1 selects blue and 0 the other tank color.
-        if (isBlue) colorParameter.setValue(1f);
-        else colorParameter.setValue(0);
+        // 1 selects blue and 0 the other tank color; each instance gets it.
+        idleInstance.setParameterValue("TankColor", isBlue ? 1f : 0);
+        movementInstance.setParameterValue("TankColor", isBlue ? 1f : 0);
+        endMovementInstance.setParameterValue("TankColor", isBlue ? 1f : 0);
 
 
         // Acts as the one-shot guard for ActivateDrain.

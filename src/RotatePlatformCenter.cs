@@ -124,9 +124,8 @@ public class RotatePlatformCenter : MonoBehaviour
             }
         }
 
-        // The middle Euler component is filled from a quaternion component of the current
-        // rotation, not an angle.
-        currentEular.eulerAngles = new Vector3(currentPosX, transform.rotation.x, currentPosZ);
+        // The middle Euler angle keeps the platform's yaw.
+        currentEular.eulerAngles = new Vector3(currentPosX, transform.rotation.eulerAngles.y, currentPosZ);
         transform.rotation = currentEular;
     }
     public void RotateRight()
@@ -152,7 +151,7 @@ public class RotatePlatformCenter : MonoBehaviour
             }
         }
 
-        currentEular.eulerAngles = new Vector3(currentPosX, transform.rotation.x, currentPosZ);
+        currentEular.eulerAngles = new Vector3(currentPosX, transform.rotation.eulerAngles.y, currentPosZ);
         transform.rotation = currentEular;
     }
     /// <summary>
@@ -166,7 +165,7 @@ public class RotatePlatformCenter : MonoBehaviour
 
         }
 
-        currentEular.eulerAngles = new Vector3(currentPosX, transform.rotation.y, currentPosZ);
+        currentEular.eulerAngles = new Vector3(currentPosX, transform.rotation.eulerAngles.y, currentPosZ);
         transform.rotation = currentEular;
     }
     public void RotateUp()
@@ -177,7 +176,7 @@ public class RotatePlatformCenter : MonoBehaviour
             
         }
 
-        currentEular.eulerAngles = new Vector3(currentPosX, transform.rotation.y, currentPosZ);
+        currentEular.eulerAngles = new Vector3(currentPosX, transform.rotation.eulerAngles.y, currentPosZ);
         transform.rotation = currentEular;
     }
     /// <summary>
@@ -188,7 +187,7 @@ public class RotatePlatformCenter : MonoBehaviour
         currentPosX = 0;
         currentPosZ = 0;
 
-        currentEular.eulerAngles = new Vector3(currentPosX, transform.rotation.y, currentPosZ);
+        currentEular.eulerAngles = new Vector3(currentPosX, transform.rotation.eulerAngles.y, currentPosZ);
         transform.rotation = currentEular;
     }
 }

@@ -608,9 +608,8 @@ public class SoundManager : MonoBehaviour
         var pos = FMODUnity.RuntimeUtils.To3DAttributes(factory3DPos.transform.position);
         factory3DAtmosInstance.set3DAttributes(pos);
         factory3DAtmosInstance.start();
-        // This position is computed but never applied, so ambience3d01Instance keeps its last
-        // position.
         pos = FMODUnity.RuntimeUtils.To3DAttributes(factory3dPos02.transform.position);
+        ambience3d01Instance.set3DAttributes(pos);
         ambience3d01Instance.start();
     }
 

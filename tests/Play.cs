@@ -24,6 +24,25 @@ public static class Play
         if (Host.errors.Count > 0) throw new Exception("script error", Host.errors[0]);
     }
 
+    /// <summary>Runs frames until the condition holds, for the given seconds at most.</summary>
+    public static bool Until(Func<bool> condition, float seconds)
+    {
+        for (float t = 0; t < seconds && !condition(); t += 1f / 60f) Frame();
+        return condition();
+    }
+
+    static int zones;
+
+    /// <summary>Walks the player into the zone: a trigger box of its own, away from the others.</summary>
+    public static void Enter(OnTriggerEnterBool zone, PlayerMovement player)
+    {
+        zone.nameOfTag = "Player";
+        if (zone.GetComponent<Collider>() == null) zone.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+        zone.transform.position = new Vector3(50 + 10 * zones++, 1, 50);
+        player.transform.position = zone.transform.position;
+        Seconds(0.05f);
+    }
+
     /// <summary>Holds the key for one frame, then releases it.</summary>
     public static void Tap(KeyCode key)
     {
@@ -51,16 +70,15 @@ public static class Play
 
     /// <summary>
     /// Gives each unset public reference field a fresh object of its type (scripts among them
-    /// disabled, so that unwired ones do not run) and each unset event path its field's name.
+    /// disabled, so that unwired ones do not run) and each unset string what the scene would hold.
     /// </summary>
     public static T Fill<T>(T component) where T : Component
     {
+        Strings(component);
         foreach (FieldInfo f in component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
         {
             object value = f.GetValue(component);
-            if (f.FieldType == typeof(string) && value == null && f.IsDefined(typeof(EventRefAttribute)))
-                f.SetValue(component, f.Name);
-            else if (value is UnityEngine.Object o ? o == null : value == null && typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType))
+            if (value is UnityEngine.Object o ? o == null : value == null && typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType))
             {
                 if (f.FieldType == typeof(GameObject)) f.SetValue(component, new GameObject(f.Name));
                 else if (f.FieldType == typeof(Transform)) f.SetValue(component, new GameObject(f.Name).transform);
@@ -68,15 +86,25 @@ public static class Play
                 {
                     var c = new GameObject(f.Name).AddComponent(f.FieldType);
                     if (c is MonoBehaviour mb) mb.enabled = false;
-                    f.SetValue(component, c);
+                    f.SetValue(component, Strings(c));
                 }
             }
         }
         return component;
     }
 
+    /// <summary>Unset strings as the scene serialises them: event paths named after their field,
+    /// others empty.</summary>
+    static Component Strings(Component component)
+    {
+        foreach (FieldInfo f in component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+            if (f.FieldType == typeof(string) && f.GetValue(component) == null)
+                f.SetValue(component, f.IsDefined(typeof(EventRefAttribute)) ? f.Name : "");
+        return component;
+    }
+
     /// <summary>A solid floor whose top is at y 0.</summary>
-    public static BoxCollider Floor() => Box("Floor", new Vector3(0, -0.5f, 0), new Vector3(100, 1, 100), false);
+    public static BoxCollider Floor() => Box("Floor", new Vector3(0, -0.5f, 0), new Vector3(2000, 1, 2000), false);
 
     /// <summary>
     /// The player as the scene holds it: a body tagged PlayerMovement with its Rigidbody, a child

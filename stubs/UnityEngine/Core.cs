@@ -112,11 +112,13 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) => Host.StartCoroutine(this, routine, null);
 
+        /// <summary>Starts the named method as a coroutine.</summary>
         public Coroutine StartCoroutine(string methodName)
         {
             var method = Host.FindMethod(GetType(), methodName);
             if (method == null) throw new ArgumentException($"Coroutine '{methodName}' couldn't be started: {GetType().Name} has no such method.");
-            return Host.StartCoroutine(this, (IEnumerator)method.Invoke(this, null), methodName);
+            // A method that is no coroutine is simply called, as Unity does.
+            return method.Invoke(this, null) is IEnumerator routine ? Host.StartCoroutine(this, routine, methodName) : null;
         }
 
         /// <summary>Stops only the coroutines that were started by this name.</summary>

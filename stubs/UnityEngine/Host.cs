@@ -169,7 +169,12 @@ namespace UnityEngine
             MethodInfo m = FindMethod(mb.GetType(), message);
             if (m == null) return;
             try { m.Invoke(mb, m.GetParameters().Length == 0 ? null : new[] { argument }); }
-            catch (TargetInvocationException e) { Report(e.InnerException); }
+            catch (TargetInvocationException e)
+            {
+                Exception inner = e.InnerException;
+                while (inner is TargetInvocationException nested) inner = nested.InnerException;
+                Report(inner);
+            }
         }
 
         /// <summary>A method by name on the class or its base classes, private ones too.</summary>

@@ -10,7 +10,7 @@ namespace UnityEngine
     {
         public float speed = 1f;
         /// <summary>The state last given to Play; the host reads it.</summary>
-        public string state;
+        public string state { get; private set; }
         readonly Dictionary<string, int> integers = new Dictionary<string, int>();
 
         public void Play(string stateName) { state = stateName; }
