@@ -146,7 +146,7 @@ public class LevelTests
         Assert.True(player.allowMovement && screen.mouse.allowMouseInput);
         Assert.True(Play.Playing("nameChoosenEvent"));
         Play.Seconds(8.7f);
-        Assert.Equal(1, Play.OneShots("soundEvent"));
+        Assert.Equal(1, Play.OneShots("cellDoorSound"));
         Assert.Null(screen.doorLift.state);
         Play.Seconds(0.2f);
         Assert.Equal("cellDoorLift", screen.doorLift.state);

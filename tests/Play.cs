@@ -86,20 +86,20 @@ public static class Play
                 {
                     var c = new GameObject(f.Name).AddComponent(f.FieldType);
                     if (c is MonoBehaviour mb) mb.enabled = false;
-                    f.SetValue(component, Strings(c));
+                    f.SetValue(component, Strings(c, f.Name));
                 }
             }
         }
         return component;
     }
 
-    /// <summary>Unset strings as the scene serialises them: event paths named after their field,
-    /// others empty.</summary>
-    static Component Strings(Component component)
+    /// <summary>Unset strings as the scene serialises them: event paths named after their field
+    /// (or after the field that holds the component), others empty.</summary>
+    static Component Strings(Component component, string owner = null)
     {
         foreach (FieldInfo f in component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
             if (f.FieldType == typeof(string) && f.GetValue(component) == null)
-                f.SetValue(component, f.IsDefined(typeof(EventRefAttribute)) ? f.Name : "");
+                f.SetValue(component, f.IsDefined(typeof(EventRefAttribute)) ? owner ?? f.Name : "");
         return component;
     }
 

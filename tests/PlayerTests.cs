@@ -128,7 +128,6 @@ public class PlayerTests
         freeze.movement = player;
         freeze.timeInterval = 2;
         Play.Fill(freeze).audioManager = Play.SoundBank();
-        freeze.inspectBotPlayer.soundEvent = "inspectBot";
         Play.Seconds(0.05f);
         Assert.False(player.allowBob);
 
@@ -138,9 +137,9 @@ public class PlayerTests
         Assert.False(player.allowMovement);
         Assert.Equal("inspectBotInspect", freeze.inspectBot.state);
         Assert.True(Play.Playing("map04PostEvent"));
-        Assert.True(Play.Playing("inspectBot"));
+        Assert.True(Play.Playing("inspectBotPlayer"));
         Play.Seconds(2f);
         Assert.True(player.allowMovement);
-        Assert.False(Play.Playing("inspectBot"));
+        Assert.False(Play.Playing("inspectBotPlayer"));
     }
 }
