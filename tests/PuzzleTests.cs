@@ -12,7 +12,7 @@ public class PuzzleTests
         Play.Floor();
     }
 
-    static Rigidbody Cube(float x, float y, float z, string tag = "Cube")
+    internal static Rigidbody Cube(float x, float y, float z, string tag = "Cube")
     {
         var cube = Play.Make<Rigidbody>(tag, x, y, z);
         cube.gameObject.AddComponent<BoxCollider>();
@@ -374,7 +374,7 @@ public class PuzzleTests
         Assert.Equal(2, Play.OneShots("spot"));
     }
 
-    static SequencerX5Manager Sequencer(PlayerMovement player, SoundManager sound)
+    internal static SequencerX5Manager Sequencer(PlayerMovement player, SoundManager sound)
     {
         SequencerX5Manager seq = Play.Make<SequencerX5Manager>();
         seq.timeBeforePlay = 0.5f;
