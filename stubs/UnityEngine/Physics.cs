@@ -72,6 +72,8 @@ namespace UnityEngine
         public bool isKinematic;
         public RigidbodyConstraints constraints;
         internal Vector3 pendingVelocity;
+        /// <summary>The velocity at the start of this step, which contacts report.</summary>
+        internal Vector3 stepVelocity;
 
         public Vector3 position { get => transform.position; set => transform.position = value; }
 
@@ -159,6 +161,7 @@ namespace UnityEngine
             var bodies = Host.LiveComponents().OfType<Rigidbody>().ToList();
             foreach (Rigidbody rb in bodies)
             {
+                rb.stepVelocity = rb.velocity;
                 Vector3 v = rb.velocity + rb.pendingVelocity;
                 rb.pendingVelocity = Vector3.zero;
                 if (rb.isKinematic) continue;
@@ -255,7 +258,7 @@ namespace UnityEngine
                 collider = other,
                 rigidbody = theirs,
                 gameObject = theirs != null ? theirs.gameObject : other.gameObject,
-                relativeVelocity = (theirs != null ? theirs.velocity : Vector3.zero) - (mine != null ? mine.velocity : Vector3.zero),
+                relativeVelocity = (theirs != null ? theirs.stepVelocity : Vector3.zero) - (mine != null ? mine.stepVelocity : Vector3.zero),
                 contacts = new[] { new ContactPoint { point = point } }
             };
         }
