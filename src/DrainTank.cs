@@ -47,20 +47,19 @@ public class DrainTank : MonoBehaviour
         idleInstance.set3DAttributes(idleEventPos);
 
         idleInstance.start();
+        // 1 selects blue and 0 the other tank color; each instance gets it.
         idleInstance.getParameter("TankColor", out colorParameter);
+        colorParameter.setValue(isBlue ? 1f : 0);
 
         movementInstance = FMODUnity.RuntimeManager.CreateInstance(movementEvent);
         movementInstance.getParameter("TankColor", out colorParameter);
+        colorParameter.setValue(isBlue ? 1f : 0);
         movementInstance.set3DAttributes(idleEventPos);
 
         endMovementInstance = FMODUnity.RuntimeManager.CreateInstance(endMovementEvent);
         endMovementInstance.getParameter("TankColor", out colorParameter);
+        colorParameter.setValue(isBlue ? 1f : 0);
         endMovementInstance.set3DAttributes(idleEventPos);
-
-        // 1 selects blue and 0 the other tank color; each instance gets it.
-        idleInstance.setParameterValue("TankColor", isBlue ? 1f : 0);
-        movementInstance.setParameterValue("TankColor", isBlue ? 1f : 0);
-        endMovementInstance.setParameterValue("TankColor", isBlue ? 1f : 0);
 
 
         // Acts as the one-shot guard for ActivateDrain.

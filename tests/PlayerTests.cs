@@ -23,6 +23,10 @@ public class PlayerTests
         Assert.InRange(player.transform.position.z, 1.8f, 2.6f);
         Assert.Equal(4f, player.currentSpeed, 1);
         Assert.True(player.dlyOn);
+        Assert.NotEqual(0.8f, player.playerCamera.localPosition.y, 3);
+        player.allowBob = false;
+        Play.Frame();
+        Assert.Equal(0.8f, player.playerCamera.localPosition.y, 3);
         var steps = FmodRecord.instances.Where(i => i.path == "footstep").ToList();
         Assert.Equal(2, steps.Count);
         Assert.All(steps, s => Assert.Equal(1f, s.parameters["surface"]));

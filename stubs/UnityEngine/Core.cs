@@ -97,13 +97,7 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        bool isEnabled = true;
-
-        public bool enabled
-        {
-            get => isEnabled;
-            set { isEnabled = value; }
-        }
+        public bool enabled { get; set; } = true;
     }
 
     public class MonoBehaviour : Behaviour
@@ -170,9 +164,6 @@ namespace UnityEngine
                 rotation = r;
             }
         }
-
-        public int childCount => children.Count;
-        public Transform GetChild(int i) => children[i];
 
         public Vector3 lossyScale => parent == null ? localScale : Vector3.Scale(parent.lossyScale, localScale);
 
