@@ -25,8 +25,7 @@ public class ButtonPressStartSequence : MonoBehaviour
         if(collision.gameObject.GetComponent<PlayerMovement>() != null)
         {
             desiredHeight = heightDown;
-            // Each new contact schedules another start, so repeated steps can trigger the sequence
-            // several times.
+            // Each new contact schedules another start; the sequencer ignores one while it plays.
             StartCoroutine(StartMethodAfter(interval));
         }
     }

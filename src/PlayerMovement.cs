@@ -48,6 +48,7 @@ public class PlayerMovement : MonoBehaviour
     public string stopEvent;
     float stepTimer;
     bool wasWalking;
+    FMOD.Studio.EventInstance footstepInstance;
 
     Rigidbody rb;
 
@@ -55,6 +56,7 @@ public class PlayerMovement : MonoBehaviour
     {
         rb = GetComponent<Rigidbody>();
         cameraHeight = playerCamera.localPosition.y;
+        footstepInstance = FMODUnity.RuntimeManager.CreateInstance(footstepEvent);
     }
 
     void Update()
@@ -140,11 +142,10 @@ public class PlayerMovement : MonoBehaviour
             stepTimer -= Time.deltaTime;
             if (stepTimer <= 0)
             {
-                FMOD.Studio.EventInstance step = FMODUnity.RuntimeManager.CreateInstance(footstepEvent);
-                step.setParameterValue("surface", surfaceIsGrass ? 1 : 0);
-                step.setParameterValue("delay", dlyOn ? 1 : 0);
-                step.set3DAttributes(FMODUnity.RuntimeUtils.To3DAttributes(transform.position));
-                step.start();
+                footstepInstance.setParameterValue("surface", surfaceIsGrass ? 1 : 0);
+                footstepInstance.setParameterValue("delay", dlyOn ? 1 : 0);
+                footstepInstance.set3DAttributes(FMODUnity.RuntimeUtils.To3DAttributes(transform.position));
+                footstepInstance.start();
                 stepTimer = stepInterval;
             }
         }

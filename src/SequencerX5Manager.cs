@@ -273,10 +273,8 @@ public class SequencerX5Manager : MonoBehaviour
     IEnumerator PlaySequenceCounter(float timeBeforeStart, float interval)
     {
        
-        // isPlaying stays false during the start delay, so calls in that time can start another
-        // counter.
-        yield return new WaitForSeconds(timeBeforeStart);
         isPlaying = true;
+        yield return new WaitForSeconds(timeBeforeStart);
 
         for (int i = 0; i < 7; i++)
         {

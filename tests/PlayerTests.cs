@@ -1,4 +1,3 @@
-using System.Linq;
 using FMODUnity;
 using UnityEngine;
 using Xunit;
@@ -19,6 +18,10 @@ public class PlayerTests
         Assert.True(player.surfaceIsGrass);
 
         Host.Hold(KeyCode.W);
+        Play.Frame();
+        FmodRecord.Instance steps = Play.Instance("footstep");
+        Assert.Equal(1, steps.starts);
+        Assert.Equal(0f, steps.parameters["delay"]);
         Play.Seconds(0.6f);
         Assert.InRange(player.transform.position.z, 1.8f, 2.6f);
         Assert.Equal(4f, player.currentSpeed, 1);
@@ -27,11 +30,10 @@ public class PlayerTests
         player.allowBob = false;
         Play.Frame();
         Assert.Equal(0.8f, player.playerCamera.localPosition.y, 3);
-        var steps = FmodRecord.instances.Where(i => i.path == "footstep").ToList();
-        Assert.Equal(2, steps.Count);
-        Assert.All(steps, s => Assert.Equal(1f, s.parameters["surface"]));
-        Assert.Equal(0f, steps[0].parameters["delay"]);
-        Assert.Equal(1f, steps[1].parameters["delay"]);
+        Assert.Single(FmodRecord.instances, i => i.path == "footstep");
+        Assert.Equal(2, steps.starts);
+        Assert.Equal(1f, steps.parameters["surface"]);
+        Assert.Equal(1f, steps.parameters["delay"]);
 
         Host.Release(KeyCode.W);
         Play.Seconds(0.1f);

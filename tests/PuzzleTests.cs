@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -208,13 +210,13 @@ public class PuzzleTests
         var both = new GameObject("Both").AddComponent<BoolCombiner>();
         both.trigger01 = red;
         both.trigger02 = blue;
-        Cube(0, 1, 0).gameObject.AddComponent<RedID>();
+        Cube(-0.5f, 1, 0).gameObject.AddComponent<RedID>();
         Cube(5, 1, 0).gameObject.AddComponent<RedID>();
         Play.Seconds(1.5f);
         Assert.False(red.TriggerActive);
         Assert.True(blue.TriggerActive);
         Assert.False(both.triggerActive);
-        Cube(0, 2.5f, 0);
+        Cube(0.5f, 2.5f, 0);
         Play.Seconds(1.5f);
         Assert.True(red.TriggerActive && both.triggerActive);
     }
@@ -451,12 +453,25 @@ public class PuzzleTests
         Play.Seconds(0.4f);
         Assert.True(seq.seq1.toneslab01On.activeSelf && !seq.seq1.toneslab01Playing.activeSelf);
 
-        // A wrong answer from the start button.
+        // A wrong answer from the start button, stepped on, off and on within the wait: the rows
+        // play once, one a beat, and the answer is checked once.
         seq.seq1.tone = answer[0] == 1 ? 2 : 1;
-        player.transform.position = new Vector3(0, 1.5f, 0);
-        Play.Seconds(0.2f);
+        player.transform.position = new Vector3(0, 1.21f, 0);
+        Play.Seconds(0.1f);
+        player.transform.position = new Vector3(0, 1, -20);
+        Play.Seconds(0.1f);
         Assert.True(player.allowJump);
-        Play.Seconds(4f);
+        player.transform.position = new Vector3(0, 1.21f, 0);
+        var rows = new[] { "seq01A", "seq02A", "seq03A", "seq04A", "seq05A" }.Select(Play.Instance).ToList();
+        int started = rows.Sum(r => r.starts);
+        var beats = new List<float>();
+        for (float t = 0; t < 4f; t += 1f / 60f)
+        {
+            Play.Frame();
+            for (; started < rows.Sum(r => r.starts); started++) beats.Add(t);
+        }
+        Assert.Equal(5, beats.Count);
+        Assert.All(beats.Zip(beats.Skip(1)), b => Assert.Equal(0.5f, b.Second - b.First, 1));
         Assert.Equal(1, Play.OneShots("map03WrongSeqEvent"));
         Assert.Equal(0, Play.OneShots("map03CorrectSeqEvent"));
 

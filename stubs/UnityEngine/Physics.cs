@@ -176,8 +176,10 @@ namespace UnityEngine
             foreach (Rigidbody rb in bodies)
             {
                 if (rb.isKinematic) continue;
+                // Out of other bodies before static colliders, so a body pressed by one landing on
+                // it ends back on what it rests on, and the falling one stops on top.
                 foreach (Collider own in colliders.Where(c => !c.isTrigger && c.attachedRigidbody == rb))
-                    foreach (Collider solid in colliders.Where(c => !c.isTrigger && c.attachedRigidbody != rb))
+                    foreach (Collider solid in colliders.Where(c => !c.isTrigger && c.attachedRigidbody != rb).OrderBy(c => c.attachedRigidbody == null))
                         PushOut(rb, own, solid);
             }
 
