@@ -173,13 +173,14 @@ namespace UnityEngine
             }
 
             List<Collider> colliders = Colliders();
+            // Out of other bodies before static colliders, so a body pressed by one landing on it
+            // ends back on what it rests on, and the falling one stops on top.
+            var solids = colliders.Where(c => !c.isTrigger).OrderBy(c => c.attachedRigidbody == null).ToList();
             foreach (Rigidbody rb in bodies)
             {
                 if (rb.isKinematic) continue;
-                // Out of other bodies before static colliders, so a body pressed by one landing on
-                // it ends back on what it rests on, and the falling one stops on top.
-                foreach (Collider own in colliders.Where(c => !c.isTrigger && c.attachedRigidbody == rb))
-                    foreach (Collider solid in colliders.Where(c => !c.isTrigger && c.attachedRigidbody != rb).OrderBy(c => c.attachedRigidbody == null))
+                foreach (Collider own in solids.Where(c => c.attachedRigidbody == rb))
+                    foreach (Collider solid in solids.Where(c => c.attachedRigidbody != rb))
                         PushOut(rb, own, solid);
             }
 
