@@ -35,6 +35,7 @@ public class SequencerX5Manager : MonoBehaviour
     public float timeBeforePlay;
     public float beatInterval;
     private bool isPlaying = false;
+    private Coroutine playCounter;
     [Space(10)]
     public PlayerMovement player;
 
@@ -221,7 +222,7 @@ public class SequencerX5Manager : MonoBehaviour
     {
         if (!isPlaying)
         {
-            StartCoroutine(PlaySequenceCounter(timeBeforePlay, beatInterval));
+            playCounter = StartCoroutine(PlaySequenceCounter(timeBeforePlay, beatInterval));
         }
     }
 
@@ -241,9 +242,7 @@ public class SequencerX5Manager : MonoBehaviour
 
             isPlaying = false;
 
-            // Stopping by name only ends coroutines started by that name; PlaySequence starts it
-            // from the enumerator.
-            StopCoroutine("PlaySequenceCounter");
+            if (playCounter != null) StopCoroutine(playCounter);
             currentlyAtSeqN = 0;
             puzzleComplete = false;
         }
@@ -257,7 +256,7 @@ public class SequencerX5Manager : MonoBehaviour
 
             isPlaying = false;
 
-            StopCoroutine("PlaySequenceCounter");
+            if (playCounter != null) StopCoroutine(playCounter);
             currentlyAtSeqN = 0;
 
             

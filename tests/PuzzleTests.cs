@@ -463,17 +463,33 @@ public class PuzzleTests
         Assert.True(player.allowJump);
         player.transform.position = new Vector3(0, 1.21f, 0);
         var rows = new[] { "seq01A", "seq02A", "seq03A", "seq04A", "seq05A" }.Select(Play.Instance).ToList();
-        int started = rows.Sum(r => r.starts);
-        var beats = new List<float>();
-        for (float t = 0; t < 4f; t += 1f / 60f)
+        void RowsPlayOneABeat()
         {
-            Play.Frame();
-            for (; started < rows.Sum(r => r.starts); started++) beats.Add(t);
+            int started = rows.Sum(r => r.starts);
+            var beats = new List<float>();
+            for (float t = 0; t < 4f; t += 1f / 60f)
+            {
+                Play.Frame();
+                for (; started < rows.Sum(r => r.starts); started++) beats.Add(t);
+            }
+            Assert.Equal(5, beats.Count);
+            Assert.All(beats.Zip(beats.Skip(1)), b => Assert.Equal(0.5f, b.Second - b.First, 1));
         }
-        Assert.Equal(5, beats.Count);
-        Assert.All(beats.Zip(beats.Skip(1)), b => Assert.Equal(0.5f, b.Second - b.First, 1));
+        RowsPlayOneABeat();
         Assert.Equal(1, Play.OneShots("map03WrongSeqEvent"));
         Assert.Equal(0, Play.OneShots("map03CorrectSeqEvent"));
+
+        // A death while the rows play resets the sequencer; a new start plays from the top.
+        player.transform.position = new Vector3(0, 1, -20);
+        Play.Seconds(0.1f);
+        player.transform.position = new Vector3(0, 1.21f, 0);
+        Play.Seconds(1.2f);
+        seq.ResetToInit();
+        player.transform.position = new Vector3(0, 1, -20);
+        Play.Seconds(0.1f);
+        player.transform.position = new Vector3(0, 1.21f, 0);
+        RowsPlayOneABeat();
+        Assert.Equal(2, Play.OneShots("map03WrongSeqEvent"));
 
         seq.seq1.tone = answer[0];
         seq.seq2.tone = answer[1];

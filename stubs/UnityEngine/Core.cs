@@ -117,6 +117,12 @@ namespace UnityEngine
 
         /// <summary>Stops only the coroutines that were started by this name.</summary>
         public void StopCoroutine(string methodName) => Host.StopCoroutines(this, methodName);
+
+        /// <summary>Stops the given coroutine if this behaviour runs it; null throws, as in Unity.</summary>
+        public void StopCoroutine(Coroutine routine)
+        {
+            if (routine.owner == this) routine.done = true;
+        }
     }
 
     public class YieldInstruction { }
