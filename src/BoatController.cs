@@ -168,4 +168,10 @@ public class BoatController : MonoBehaviour
         // The |= keeps gameEnded true once set; leaving the trigger never clears it.
         gameEnded |= other.tag == "Cube";
     }
+
+    private void OnDestroy()
+    {
+        boatInstance.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
+        boatInstance.release();
+    }
 }

@@ -50,11 +50,10 @@ public class ButtonPressDown : MonoBehaviour
         // ignored.
         if(!goingDown)
         {
-            // With both ignore flags set, both checks run, and an object carrying neither ID
-            // passes each and starts two coroutines.
+            // With both ignore flags set, the red check also skips blue objects.
             if(ignoreRed)
             {
-                if(collision.gameObject.GetComponent<RedID>() == null)
+                if(collision.gameObject.GetComponent<RedID>() == null && !(ignoreBlue && collision.gameObject.GetComponent<BlueID>() != null))
                 {
                     desiredHeight = heightDown;
                     StartCoroutine(SetTrigger(true, activateTriggerAfterSecs));
@@ -63,7 +62,7 @@ public class ButtonPressDown : MonoBehaviour
                 }
             }
 
-            if(ignoreBlue)
+            if(ignoreBlue && !ignoreRed)
             {
                 if (collision.gameObject.GetComponent<BlueID>() == null)
                 {
@@ -257,5 +256,13 @@ public class ButtonPressDown : MonoBehaviour
     {
         yield return new WaitForSeconds(time);
         TriggerActive = target;
+    }
+
+    void OnDestroy()
+    {
+        soundInstance.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
+        soundInstance.release();
+        impactInstance.release();
+        upInstance.release();
     }
 }

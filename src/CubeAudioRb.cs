@@ -89,10 +89,10 @@ public class CubeAudioRb : MonoBehaviour
 			speedParameter.setValue(currentSpeedFraction);
 
 		}
-		else if (previouslyMoving && allowPlay)
+		else if (previouslyMoving)
 		{
 			instance.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
-			if (onGround)
+			if (onGround && allowPlay)
 			{
 				Utils.PlayAudioEvent(audioManager.cubeStopEvent, objectRigidbody.position);
 			}
@@ -129,5 +129,11 @@ public class CubeAudioRb : MonoBehaviour
 	void OnDrawGizmosSelected()
 	{
 		Gizmos.DrawLine(transform.position, transform.position + Vector3.down * groundDistance);
+	}
+
+	void OnDestroy()
+	{
+		instance.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
+		instance.release();
 	}
 }

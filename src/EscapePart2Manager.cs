@@ -167,6 +167,9 @@ public class EscapePart2Manager : MonoBehaviour
     void OnDestroy()
     {
         blast3DInstance.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+        blast3DInstance.release();
+        blast2DInstance.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+        blast2DInstance.release();
     }
 
 }

@@ -137,4 +137,10 @@ public class EscapePart3Manager : MonoBehaviour
 
         machineDoorInstance.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
     }
+
+    void OnDestroy()
+    {
+        machineDoorInstance.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
+        machineDoorInstance.release();
+    }
 }

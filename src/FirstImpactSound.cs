@@ -134,7 +134,7 @@ public class FirstImpactSound : MonoBehaviour
             windIsPlaying = true;
         }
 
-        wind02Instance.set3DAttributes(posAttribute);
+        windInstance.set3DAttributes(posAttribute);
     }
 
     /// <summary>
@@ -165,5 +165,13 @@ public class FirstImpactSound : MonoBehaviour
         allowPlay = true;
         windIsPlaying = false;
         playWind = false;
+    }
+
+    void OnDestroy()
+    {
+        windInstance.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+        windInstance.release();
+        wind02Instance.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+        wind02Instance.release();
     }
 }

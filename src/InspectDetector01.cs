@@ -153,4 +153,12 @@ public class InspectDetector01 : MonoBehaviour
         yield return new WaitForSeconds (time);
         life.isAlive = false;
     }
+
+    void OnDestroy()
+    {
+        inspectSnapInstance.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
+        inspectSnapInstance.release();
+        heartbeatInstance.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
+        heartbeatInstance.release();
+    }
 }

@@ -19,6 +19,11 @@ public class InteractivePlatform : MonoBehaviour
 
     float currentpos;
 
+    void Start()
+    {
+        currentpos = pos1;
+    }
+
     // Update is called once per frame
     void Update()
     {

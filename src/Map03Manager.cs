@@ -74,4 +74,10 @@ public class Map03Manager : MonoBehaviour
             puzzle.ResetToInit();
         }
     }
+
+    void OnDestroy()
+    {
+        atmosInstance.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
+        atmosInstance.release();
+    }
 }

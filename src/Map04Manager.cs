@@ -496,13 +496,19 @@ public class Map04Manager : MonoBehaviour
 
     /// <summary>
     /// Camera background colour would otherwise keep the last blast tint after this object is
-    /// destroyed.
+    /// destroyed, and the level's loops and snapshots would outlive it.
     /// </summary>
     private void OnDestroy()
     {
         if (playerCam != null)
         {
             playerCam.backgroundColor = orignColor;
+        }
+
+        foreach (FMOD.Studio.EventInstance instance in new[] { coolDownInstance, riserInstance, impactInstance, distantInstance, earlyInstance, safeSnapInstance, preDoorsSnapInstance, lowVolSnapInstance, atmosInstance })
+        {
+            instance.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+            instance.release();
         }
     }
 }

@@ -154,6 +154,7 @@ public class MenuManager : MonoBehaviour
             fadeAmount += Time.deltaTime * fadeSpeed;
         }
         menuMusicInstance.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+        menuMusicInstance.release();
 
 
         // Screen stays black in silence for 3 s before the scene loads.

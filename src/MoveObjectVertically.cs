@@ -112,4 +112,10 @@ public class MoveObjectVertically : MonoBehaviour
         currentPos = startPos;
         tPos = startPos;
     }
+
+    void OnDestroy()
+    {
+        moveInstance.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+        moveInstance.release();
+    }
 }

@@ -75,6 +75,8 @@ public class QSeqPlayer : MonoBehaviour
     /// </summary>
     public void LoadQSounds(string seq01, string seq02, string seq03, string seq04, string seq05)
     {
+        // Releases the instances of an earlier load.
+        OnDestroy();
         seq01Instance = CreateInstance(seq01);
         seq02Instance = CreateInstance(seq02);
         seq03Instance = CreateInstance(seq03);
@@ -122,5 +124,13 @@ public class QSeqPlayer : MonoBehaviour
         }
 
         isPlaying = false;
+    }
+
+    void OnDestroy()
+    {
+        foreach (FMOD.Studio.EventInstance instance in new[] { seq01Instance, seq02Instance, seq03Instance, seq04Instance, seq05Instance })
+        {
+            instance.release();
+        }
     }
 }

@@ -26,10 +26,9 @@ public class RotatePlatformButton : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        // currentPos starts at the scene height but startPos is 0, so on release the button rises
-        // toward world height 0, not its placed height.
+        // On release the button rises back to its placed height.
         currentPos = transform.position.y;
-        startPos = 0;
+        startPos = transform.position.y;
     }
     private void OnCollisionEnter(Collision collision)
     {

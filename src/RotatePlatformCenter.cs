@@ -190,4 +190,10 @@ public class RotatePlatformCenter : MonoBehaviour
         currentEular.eulerAngles = new Vector3(currentPosX, transform.rotation.eulerAngles.y, currentPosZ);
         transform.rotation = currentEular;
     }
+
+    void OnDestroy()
+    {
+        moveInstance.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
+        moveInstance.release();
+    }
 }

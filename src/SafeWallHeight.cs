@@ -78,8 +78,10 @@ public class SafeWallHeight : MonoBehaviour
             {
                 if (motionSoundIsPlaying)
                 {
-                    // The loop stops at once and the impact one-shot marks arrival.
+                    // Both loops stop at once, as a wall turned back mid-move still plays the first
+                    // one, and the impact one-shot marks arrival.
                     downInstance.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+                    UpInstance.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
                     FMODUnity.RuntimeManager.PlayOneShot(downImpactEvent, transform.position);
                     
                     motionSoundIsPlaying = false;
@@ -105,6 +107,7 @@ public class SafeWallHeight : MonoBehaviour
                 if (motionSoundIsPlaying)
                 {
                     UpInstance.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+                    downInstance.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
                     FMODUnity.RuntimeManager.PlayOneShot(upImpactEvent, transform.position);
                     
                     motionSoundIsPlaying = false;
@@ -124,5 +127,13 @@ public class SafeWallHeight : MonoBehaviour
 
         
         transform.position = new Vector3(transform.position.x,currentPos, transform.position.z);
+    }
+
+    void OnDestroy()
+    {
+        UpInstance.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+        UpInstance.release();
+        downInstance.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+        downInstance.release();
     }
 }

@@ -227,12 +227,12 @@ public class SequencerX5Manager : MonoBehaviour
     }
 
     /// <summary>
-    /// Both branches reset rows and playback; puzzleComplete is cleared only when solved or when
-    /// dontResetIfComplete is off.
+    /// Both branches reset rows and playback; a solved puzzle stays solved while
+    /// dontResetIfComplete is on.
     /// </summary>
     public void ResetToInit()
     {
-        if(puzzleComplete || !dontResetIfComplete)
+        if(!puzzleComplete || !dontResetIfComplete)
         {
             seq1.ResetToInit();
             seq2.ResetToInit();

@@ -50,15 +50,17 @@ public class SoundPlayer : MonoBehaviour
 
     public void StopDynamicPosPlay() {
         soundInstance.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
+        soundInstance.release();
         loopIsPlaying = false;
     }
 
     /// <summary>
-    /// Stops the loop if one was ever created, so it does not outlive the object.
+    /// Stops and releases the loop if one was ever created, so it does not outlive the object.
     /// </summary>
     private void OnDestroy() {
         if (soundLoaded == true) {
             soundInstance.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
+            soundInstance.release();
         }
     }
 }

@@ -73,6 +73,22 @@ public class ArenaTests
         Assert.True(Play.Playing("riserEvent"));
         Assert.False(Play.Playing("distantEvent"));
         Assert.True(map04.playerCam.backgroundColor.b > 0.2f);
+
+        // A wall turned back while it moves ends with neither loop sounding.
+        SafeWallHeight turned = Play.Make<SafeWallHeight>("Turned", 0, 3, -18);
+        turned.playWhenPlayerIsCloserThan = 10;
+        turned.speed = 3;
+        Play.Fill(turned);
+        Play.Seconds(0.5f);
+        turned.SafeWallUp = true;
+        Play.Seconds(1f);
+        Assert.Equal(3f, turned.transform.position.y, 1);
+        Assert.False(Play.Playing("downEvent") || Play.Playing("upEvent"));
+
+        // Destroyed with its area, the level stops and releases its loops and snapshots.
+        Object.Destroy(map04.gameObject);
+        Play.Frame();
+        Assert.All(new[] { "riserEvent", "preDoorsSnapEvent", "lowVolSnapEvent" }, path => Assert.True(!Play.Playing(path) && Play.Instance(path).released));
     }
 
     [Fact]
@@ -264,5 +280,16 @@ public class ArenaTests
         player.transform.position = new Vector3(-10, 1.5f, 0);
         Play.Seconds(1f);
         Assert.True(reflect.transform.eulerAngles.x > 5);
+
+        // Released, a button placed above the floor rises back to its own height.
+        RotatePlatformButton high = PlatformButton(reflect, RotatePlatformButton.ButtonLocations.Up, 20);
+        high.transform.position = new Vector3(20, 2, 0);
+        high.buttonDownHeight = 1.95f;
+        player.transform.position = new Vector3(20, 3.5f, 0);
+        Play.Seconds(0.5f);
+        Assert.Equal(1.95f, high.transform.position.y, 2);
+        player.transform.position = new Vector3(0, 1, -20);
+        Play.Seconds(0.5f);
+        Assert.Equal(2f, high.transform.position.y, 2);
     }
 }

@@ -224,6 +224,13 @@ public class EscapeTests
         Play.Box("Cube", boat.transform.position, Vector3.one).tag = "Cube";
         Play.Seconds(3f);
         Assert.True(Vector3.Scale(boat.rb.velocity, boat.transform.right).x + Vector3.Scale(boat.rb.velocity, boat.transform.right).z > 1);
+
+        // The menu loading at the credits' end takes the engine sound with the boat.
+        Assert.True(Play.Playing("boat"));
+        SceneManager.LoadScene("MenuStart");
+        Play.Frame();
+        Assert.False(Play.Playing("boat"));
+        Assert.True(Play.Instance("boat").released);
     }
 
     [Fact]

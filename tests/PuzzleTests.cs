@@ -299,7 +299,8 @@ public class PuzzleTests
         PlayerLife life = player.gameObject.AddComponent<PlayerLife>();
         life.isAlive = true;
         Map02Manager map02 = Play.Make<Map02Manager>();
-        map02.platform = Play.Make<InteractivePlatform>("Platform", 0, 5, 0);
+        map02.platform = Play.Make<InteractivePlatform>("Platform", 1, 5, 0);
+        map02.platform.pos1 = 1;
         map02.platform.pos2 = 4;
         map02.platform.speed = 2;
         map02.layers = Play.Make<KillLayers>();
@@ -318,9 +319,12 @@ public class PuzzleTests
         bottom.script = map02.layers;
         bottom.bottomLayer = true;
         Play.Fill(map02);
-        Play.Fill(map02.platform).trigger01.TriggerActive = true;
+        Play.Fill(map02.platform);
+        Play.Frame();
+        Assert.Equal(1f, map02.platform.transform.position.x);
+        map02.platform.trigger01.TriggerActive = true;
         Play.Seconds(1f);
-        Assert.Equal(2f, map02.platform.transform.position.x, 1);
+        Assert.Equal(3f, map02.platform.transform.position.x, 1);
         Play.Seconds(1.5f);
         Assert.Equal(4f, map02.platform.transform.position.x, 1);
         map02.platform.trigger01.TriggerActive = false;
@@ -328,7 +332,7 @@ public class PuzzleTests
         Assert.Equal(2f, map02.platform.transform.position.x, 1);
         map02.ResetToInit();
         Play.Frame();
-        Assert.Equal(0f, map02.platform.transform.position.x, 1);
+        Assert.Equal(1f, map02.platform.transform.position.x, 1);
 
         // Bottom alone does not kill, nor top and bottom with the spot between.
         player.transform.position = new Vector3(10, 6, 0);
@@ -513,12 +517,14 @@ public class PuzzleTests
         Assert.Equal(3f, lift.transform.position.y, 1);
         Assert.Equal(1, Play.OneShots("liftEnd"));
 
-        // A solved puzzle plays no line again.
+        // A solved puzzle plays no line again, and a death reset leaves it solved.
         player.transform.position = new Vector3(0, 1, -20);
         Play.Seconds(0.1f);
         player.transform.position = new Vector3(0, 1.5f, 0);
         Play.Seconds(4.2f);
         Assert.Equal(1, Play.OneShots("map03CorrectSeqEvent"));
+        seq.ResetToInit();
+        Assert.True(seq.puzzleComplete);
 
         // Each instance of the blue tank plays as blue.
         foreach (string path in new[] { "idleEvent", "movementEvent", "endMovementEvent" })

@@ -244,6 +244,18 @@ public class SoundTests
         cube.velocity = new Vector3(2.5f, 0, 0);
         Play.Seconds(0.05f);
         Assert.False(Play.Playing("cubeFrictionEvent"));
+
+        // Sliding into the quiet zone ends the loop, and the stop there is silent.
+        cube.drag = 3;
+        cube.velocity = Vector3.zero;
+        cube.position = new Vector3(7, 0.5f, 0);
+        Play.Seconds(0.1f);
+        cube.velocity = new Vector3(2.5f, 0, 0);
+        Play.Seconds(0.05f);
+        Assert.True(Play.Playing("cubeFrictionEvent"));
+        Play.Seconds(3f);
+        Assert.False(Play.Playing("cubeFrictionEvent"));
+        Assert.Equal(1, Play.OneShots("cubeStopEvent"));
     }
 
     [Fact]

@@ -26,14 +26,17 @@ namespace FMOD.Studio
 
     public enum PLAYBACK_STATE { PLAYING, SUSTAINING, STOPPED, STARTING, STOPPING }
 
-    /// <summary>A handle, as in FMOD: one never created does nothing and answers ERR_INVALID_HANDLE.</summary>
+    /// <summary>A handle, as in FMOD: one never created, or released and stopped, does nothing and
+    /// answers ERR_INVALID_HANDLE.</summary>
     public struct EventInstance
     {
         internal FMODUnity.FmodRecord.Instance record;
 
+        bool Invalid => record == null || record.released && !record.playing;
+
         public RESULT start()
         {
-            if (record == null) return RESULT.ERR_INVALID_HANDLE;
+            if (Invalid) return RESULT.ERR_INVALID_HANDLE;
             record.playing = true;
             record.starts++;
             return RESULT.OK;
@@ -42,7 +45,7 @@ namespace FMOD.Studio
         /// <summary>Either mode ends playback at once; nothing fades here.</summary>
         public RESULT stop(STOP_MODE mode)
         {
-            if (record == null) return RESULT.ERR_INVALID_HANDLE;
+            if (Invalid) return RESULT.ERR_INVALID_HANDLE;
             record.playing = false;
             return RESULT.OK;
         }
@@ -50,19 +53,19 @@ namespace FMOD.Studio
         public RESULT getParameter(string name, out ParameterInstance instance)
         {
             instance = new ParameterInstance { record = record, name = name };
-            return record == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
+            return Invalid ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
         }
 
         public RESULT setParameterValue(string name, float value)
         {
-            if (record == null) return RESULT.ERR_INVALID_HANDLE;
+            if (Invalid) return RESULT.ERR_INVALID_HANDLE;
             record.parameters[name] = value;
             return RESULT.OK;
         }
 
         public RESULT set3DAttributes(ATTRIBUTES_3D attributes)
         {
-            if (record == null) return RESULT.ERR_INVALID_HANDLE;
+            if (Invalid) return RESULT.ERR_INVALID_HANDLE;
             record.position = new Vector3(attributes.position.x, attributes.position.y, attributes.position.z);
             return RESULT.OK;
         }
@@ -70,7 +73,16 @@ namespace FMOD.Studio
         public RESULT getPlaybackState(out PLAYBACK_STATE state)
         {
             state = record != null && record.playing ? PLAYBACK_STATE.PLAYING : PLAYBACK_STATE.STOPPED;
-            return record == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
+            return Invalid ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
+        }
+
+        /// <summary>Marks the instance for release: it plays on until stopped, and then the handle
+        /// is invalid.</summary>
+        public RESULT release()
+        {
+            if (Invalid) return RESULT.ERR_INVALID_HANDLE;
+            record.released = true;
+            return RESULT.OK;
         }
     }
 
@@ -139,7 +151,7 @@ namespace FMODUnity
         public class Instance
         {
             public string path;
-            public bool playing;
+            public bool playing, released;
             public int starts;
             public Vector3 position;
             public readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
