@@ -182,33 +182,27 @@ public class SequencerX5Manager : MonoBehaviour
     void GenerateAnswer()
     {
 
-        bool containA;
-        bool containB;
+        bool containsOne;
+        bool containsTwo;
+        bool containsThree;
 
         do
         {
-            int checks = 0;
-
-            containA = false;
-            containB = false;
-
             answerSeq1 = Random.Range(1,3+1); //between 1 and 3
             answerSeq2 = Random.Range(1,3+1); //between 1 and 3
             answerSeq3 = Random.Range(1,3+1); //between 1 and 3
             answerSeq4 = Random.Range(1,3+1); //between 1 and 3
             answerSeq5 = Random.Range(1,3+1); //between 1 and 3
 
-            checks = checks |   (answerSeq1 == 1 || answerSeq2 == 1 || answerSeq3 == 1 ||answerSeq4 == 1 ||answerSeq5 == 1 ? 1 : 0);
+            containsOne = answerSeq1 == 1 || answerSeq2 == 1 || answerSeq3 == 1 ||answerSeq4 == 1 ||answerSeq5 == 1;
 
-            // Because | binds tighter than ||, containA is true if answerSeq1 is 2 or any later
-            // slot is 2; the result is the same as testing all five.
-            containA = containA | answerSeq1 == 2 || answerSeq2 == 2 || answerSeq3 == 2 ||answerSeq4 == 2 ||answerSeq5 == 2;
+            containsTwo = answerSeq1 == 2 || answerSeq2 == 2 || answerSeq3 == 2 ||answerSeq4 == 2 ||answerSeq5 == 2;
 
-            containB = containB | answerSeq1 == 3 || answerSeq2 == 3 || answerSeq3 == 3 ||answerSeq4 == 3 ||answerSeq5 == 3;
+            containsThree = answerSeq1 == 3 || answerSeq2 == 3 || answerSeq3 == 3 ||answerSeq4 == 3 ||answerSeq5 == 3;
 
 
 
-            if ((checks & (containA ? 1 : 0) & (containB ? 1 : 0)) == 1)
+            if (containsOne && containsTwo && containsThree)
             {
                 
                 break;
