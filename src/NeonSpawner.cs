@@ -47,7 +47,7 @@ public class NeonSpawner : MonoBehaviour
                 // plays only on the first press.
                 if (trigger01.TriggerActive && !trigger01Triggered && firstPartisDone)
                 {
-                        trigger01Triggered = true; // der Neonkubus fÃ¤llt runter
+                        trigger01Triggered = true; // der Neonkubus fällt runter
                         if (firstTime)
                         {
                                 audioManager.PlayForgotCube();
