@@ -30,7 +30,7 @@ public class ArenaTests
         return Play.Fill(map04);
     }
 
-    // J12: the beat drives the cube cycle and, half a beat later, the wall groups.
+    // The beat drives the cube cycle and, half a beat later, the wall groups.
     [Fact]
     public void BeatDrivesTheCubeCycleAndTheWallGroups()
     {
@@ -183,7 +183,7 @@ public class ArenaTests
         return button;
     }
 
-    // J13: the laser burns the glass until the escape begins.
+    // The laser burns the glass until the escape begins.
     [Fact]
     public void LaserThroughTheTiltedPlatformBurnsTheGlassIntoTheEscape()
     {

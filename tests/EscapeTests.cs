@@ -6,7 +6,7 @@ public class EscapeTests
 {
     public EscapeTests() { Host.NewScene("SampleScene"); }
 
-    // J14: the light cycle of escape part 2 and the death of a moving player in state 7.
+    // The light cycle of escape part 2 and the death of a moving player in state 7.
     [Fact]
     public void LightCyclesAndAMovingPlayerDiesInStateSeven()
     {
@@ -64,7 +64,7 @@ public class EscapeTests
         return Host.MakePrefab(girl.gameObject);
     }
 
-    // J15: girls spawn from the prefab, the gate opens for each, and a reset rebuilds the row.
+    // Girls spawn from the prefab, the gate opens for each, and a reset rebuilds the row.
     [Fact]
     public void GirlsSpawnThroughTheGateAndResetRebuildsTheRow()
     {
@@ -190,7 +190,7 @@ public class EscapeTests
         return controls;
     }
 
-    // J16: the boat under the keys while sailing.
+    // The boat under the keys while sailing.
     [Fact]
     public void BoatSailsSteersAndReversesOnlyWhileSailing()
     {
@@ -255,7 +255,7 @@ public class EscapeTests
         Assert.Equal(1f, body.drag);
     }
 
-    // J17: the end trigger through the credits back to the menu.
+    // The end trigger through the credits back to the menu.
     [Fact]
     public void EndTriggerRollsTheCreditsAndLoadsTheMenu()
     {

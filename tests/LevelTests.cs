@@ -35,7 +35,7 @@ public class LevelTests
         return Play.Fill(game);
     }
 
-    // J2: the intro cinematic through OperatorScript.IntroComplete and the start of the game.
+    // The intro cinematic through OperatorScript.IntroComplete and the start of the game.
     [Fact]
     public void IntroRunsIntoTheGame()
     {
@@ -92,7 +92,7 @@ public class LevelTests
         Assert.False(game.fadeToBlack);
     }
 
-    // J3: the name terminal, from F near the PC to the cell door.
+    // The name terminal, from F near the PC to the cell door.
     [Fact]
     public void TerminalTypesItsMessagesAndTakesTheName()
     {
@@ -172,7 +172,7 @@ public class LevelTests
         Assert.True(Play.Playing("nameChoosenEvent"));
     }
 
-    // J4: the level state machine from the name to the boat.
+    // The level state machine from the name to the boat.
     [Fact]
     public void StatesAdvanceFromTheNameToTheBoat()
     {
@@ -294,7 +294,7 @@ public class LevelTests
         Assert.True(game.boatControls.playerIsSailing);
     }
 
-    // J5: death on a Deadly hit, the reset of the current map and the respawn.
+    // Death on a Deadly hit, the reset of the current map and the respawn.
     [Fact]
     public void DeathResetsTheMapAndRespawnsAtTheCheckpoint()
     {

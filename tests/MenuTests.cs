@@ -4,7 +4,7 @@ using Xunit;
 
 public class MenuTests
 {
-    // J1: the main menu as the example builds it.
+    // The main menu as the example builds it.
     [Fact]
     public void MenuFadesInSwitchesAndStartsTheGame()
     {

@@ -6,7 +6,7 @@ public class PlayerTests
 {
     public PlayerTests() { Host.NewScene(); }
 
-    // J6: walking by the keys, with footsteps by surface and delay, and the stop sound.
+    // Walking by the keys, with footsteps by surface and delay, and the stop sound.
     [Fact]
     public void WalksWithFootstepsBySurface()
     {

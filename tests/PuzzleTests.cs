@@ -22,7 +22,7 @@ public class PuzzleTests
         return cube;
     }
 
-    // J7: the start area through its three waits.
+    // The start area through its three waits.
     [Fact]
     public void StartAreaRunsFromTheCellToTheHallway()
     {
@@ -90,7 +90,7 @@ public class PuzzleTests
         Assert.Equal(2, Play.OneShots("door"));
     }
 
-    // J8: the tutorial's neon cube, from the narration wait to its drop, return and release.
+    // The tutorial's neon cube, from the narration wait to its drop, return and release.
     [Fact]
     public void NeonCubeDropsAfterTheButtonAndReturnsFromTheFloor()
     {
@@ -153,7 +153,7 @@ public class PuzzleTests
         return button;
     }
 
-    // J9: a cube pressing a button opens the doors, which slide and slam.
+    // A cube pressing a button opens the doors, which slide and slam.
     [Fact]
     public void ButtonOpensTheDoorsWhileACubeLiesOnIt()
     {
@@ -291,7 +291,7 @@ public class PuzzleTests
         Assert.Equal(2, Play.OneShots("locked"));
     }
 
-    // J10: Map02's platform, kill layers and spot.
+    // Map02's platform, kill layers and spot.
     [Fact]
     public void PlatformFollowsItsButtonAndTheLayersKillOnLanding()
     {
@@ -410,7 +410,7 @@ public class PuzzleTests
         return button;
     }
 
-    // J11: the Map03 tone rows, a wrong and a right answer, the tanks draining and the lift.
+    // The Map03 tone rows, a wrong and a right answer, the tanks draining and the lift.
     [Fact]
     public void ToneRowsCheckedAgainstTheAnswerDrainTheTanks()
     {

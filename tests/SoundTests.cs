@@ -29,7 +29,7 @@ public class SoundTests
         Play.Seconds(0.05f);
     }
 
-    // J18: room size, snapshots, ambiences and announcer lines through the triggers.
+    // Room size, snapshots, ambiences and announcer lines through the triggers.
     [Fact]
     public void MixFollowsTheZonesSnapshotsAndLines()
     {
@@ -138,7 +138,7 @@ public class SoundTests
         Assert.False(Play.Playing("speaker"));
     }
 
-    // J19: the Map04 music on beat 1 and its progress; escape music; outro; parameters.
+    // The Map04 music on beat 1 and its progress; escape music; outro; parameters.
     [Fact]
     public void Map04MusicStartsOnBeatOneAndFollowsItsProgress()
     {
@@ -213,7 +213,7 @@ public class SoundTests
         Assert.True(Play.Playing("outroEvent"));
     }
 
-    // J20: a cube's friction, stop and impact sounds.
+    // A cube's friction, stop and impact sounds.
     [Fact]
     public void CubeSoundsSlidingStoppingAndImpacts()
     {
