@@ -91,7 +91,7 @@ namespace FMOD.Studio
         internal FMODUnity.FmodRecord.Instance record;
         internal string name;
 
-        public RESULT setValue(float value) => record == null ? RESULT.ERR_INVALID_HANDLE : new EventInstance { record = record }.setParameterValue(name, value);
+        public RESULT setValue(float value) => new EventInstance { record = record }.setParameterValue(name, value);
 
         public RESULT getValue(out float value)
         {
